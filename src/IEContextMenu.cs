@@ -114,8 +114,9 @@ namespace AddingEntriesToContextMenu
             {
                 return menuRegistryKey.OpenSubKey(Name, true);
             }
-            // Not in MenuKeys: a subkey is created under Title, not Name, so a renamed new entry
-            // is stored under its Title and this object's Name no longer matches the key it wrote.
+            // Not in MenuKeys: a new entry's subkey is created under its Title, and Name then names
+            // that key, so Delete and FromRegistry reach it.
+            Name = Title;
             return menuRegistryKey.CreateSubKey(Title);
         }
         public override string ToString()

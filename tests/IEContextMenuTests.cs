@@ -14,7 +14,7 @@ public class IEContextMenuTests : IDisposable
 
     public void Dispose()
     {
-        foreach (var name in new[] { "other program", "add test", "read test", "bare entry", "edit test", "edited title", "delete test" })
+        foreach (var name in new[] { "other program", "add test", "read test", "bare entry", "edit test", "edited title", "delete test", "look up" })
         {
             Registry.CurrentUser.DeleteSubKey(MENU_EXT + name, false);
         }
@@ -92,5 +92,14 @@ public class IEContextMenuTests : IDisposable
         menu.Delete();
         Assert.Null(OpenEntry("delete test"));
         Assert.DoesNotContain("delete test", IEContextMenu.MenuKeys);
+    }
+
+    [Fact]
+    public void NewEntrySavedUnderAnotherTitleIsDeletedThroughSameObject()
+    {
+        var menu = new IEContextMenu("new entry") { Title = "look up", Url = "file:///c:/lookup.htm" };
+        menu.Save();
+        menu.Delete();
+        Assert.Null(OpenEntry("look up"));
     }
 }
