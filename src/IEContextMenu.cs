@@ -81,7 +81,7 @@ namespace AddingEntriesToContextMenu
         }
         public void Save()
         {
-            using (var menuRegistryKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(MENU_EXT, writable: true))
+            using (var menuRegistryKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(MENU_EXT))
             {
                 using (var key = GetRegistryKey(menuRegistryKey))
                 {
@@ -144,7 +144,7 @@ namespace AddingEntriesToContextMenu
         {
             using (var menuRegistryKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(MENU_EXT))
             {
-                MenuKeys = menuRegistryKey.GetSubKeyNames();
+                MenuKeys = menuRegistryKey == null ? new string[0] : menuRegistryKey.GetSubKeyNames();
             }
 
             OnMenuKeysRefrsh();

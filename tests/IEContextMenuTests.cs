@@ -41,6 +41,9 @@ public class IEContextMenuTests : IDisposable
     [Fact]
     public void SaveStoresUrlAsDefaultValueAndDwordsAndListsEntry()
     {
+        Registry.CurrentUser.DeleteSubKey(MENU_EXT);
+        IEContextMenu.SetMenuKeys();
+        Assert.Empty(IEContextMenu.MenuKeys);
         new IEContextMenu("add test") { Url = "file:///c:/add.htm", Context = IEContextMenu.Contexts.Images | IEContextMenu.Contexts.Anchor, Flag = true }.Save();
         using (var key = OpenEntry("add test"))
         {
