@@ -135,7 +135,7 @@ namespace AddingEntriesToContextMenu
                 menu.Flag = Convert.ToBoolean(menuRegistryKey.GetValue("Flags", 0));
                 // The unboxing cast succeeds only if Contexts is stored as a DWORD; Save always
                 // writes it that way, and a missing value yields Default (1).
-                menu.Context = (IEContextMenu.Contexts)menuRegistryKey.GetValue("Contexts", 1);
+                menu.Context = (IEContextMenu.Contexts)menuRegistryKey.GetValue("Contexts", Contexts.Default);
             }
 
             return menu;
