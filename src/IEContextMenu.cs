@@ -128,14 +128,14 @@ namespace AddingEntriesToContextMenu
         {
             var menu = new IEContextMenu(name);
 
-            using (var menuRegistryKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(string.Format(@"{0}\{1}", MENU_EXT, name)))
+            using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(string.Format(@"{0}\{1}", MENU_EXT, name)))
             {
-                menu.Url = menuRegistryKey.GetValue(null).ToString();
+                menu.Url = key.GetValue(null).ToString();
                 // A missing Flags value reads as 0, so the entry loads with Flag false.
-                menu.Flag = Convert.ToBoolean(menuRegistryKey.GetValue("Flags", 0));
+                menu.Flag = Convert.ToBoolean(key.GetValue("Flags", 0));
                 // The unboxing cast succeeds only if Contexts is stored as a DWORD; Save always
                 // writes it that way, and a missing value yields Default (1).
-                menu.Context = (IEContextMenu.Contexts)menuRegistryKey.GetValue("Contexts", Contexts.Default);
+                menu.Context = (IEContextMenu.Contexts)key.GetValue("Contexts", Contexts.Default);
             }
 
             return menu;
